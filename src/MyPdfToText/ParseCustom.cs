@@ -1059,16 +1059,7 @@ namespace MyPdfToText
                 else
                 {
                     listMyTextChunk.Add(tcCurrent);
-                    if (nItem == (listMyTextChunkSameLine.Count - 1))
-                    {
-                        // When the last item starts a new chunk, setting tcCurrent to null means
-                        // that last item is never added, so it is dropped.
-                        tcCurrent = null;
-                    }
-                    else
-                    {
-                        tcCurrent = tcNext;
-                    }
+                    tcCurrent = tcNext;
                 }
 
             }
