@@ -2,7 +2,6 @@ namespace MyPdfToText
 {
     using iText.Kernel.Geom;
     using iText.Kernel.Pdf;
-    using iText.Kernel.Pdf.Annot;
     using iText.Kernel.Pdf.Canvas.Parser;
     using iText.Kernel.Pdf.Canvas.Parser.Data;
     using iText.Kernel.Pdf.Canvas.Parser.Filter;
