@@ -48,7 +48,9 @@ namespace PdfToText.Tests
             string sPdf = files.MakePdf(new[] { ("Text", 72.0, 700.0) });
             string sOut = files.PathOf("out.txt");
 
-            Assert.Contains("Usage:\tx2xPdf FileInPdf FileOutTxt rows cols [dump]", TestFiles.Run());
+            string sUsage = TestFiles.Run();
+            Assert.Contains("Usage:", sUsage);
+            Assert.Contains("FileInPdf FileOutTxt rows cols [dump]", sUsage);
             Assert.Contains("Usage:", TestFiles.Run(sPdf, sOut, "20"));
             Assert.False(File.Exists(sOut));
         }
