@@ -16,7 +16,7 @@ namespace iText.Kernel.Pdf
         }
     }
 
-    public class PdfDocument
+    public class PdfDocument : System.IDisposable
     {
         private UglyToad.PdfPig.PdfDocument m_document;
         /// <summary>
@@ -40,6 +40,10 @@ namespace iText.Kernel.Pdf
         public void Close()
         {
             m_document.Dispose();
+        }
+        public void Dispose()
+        {
+            Close();
         }
     }
 

@@ -106,10 +106,9 @@ namespace MyPdfToText
                 {
                     MyText mtNext = listMyText[n];
                     bAddANewOne = false;
-                    // A Math.Abs result is never negative, so bAddANewOne stays false and every
-                    // piece becomes its own chunk.
+                    // Pieces with equal top edges stay on the current line.
                     float f1 = (float)Math.Abs(mtNext.m_fYMax - mtCurrent.m_fYMax);
-                    if (f1 < 0)
+                    if (f1 <= 0)
                     {
 
                         bAddANewOne = true;

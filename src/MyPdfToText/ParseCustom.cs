@@ -581,6 +581,7 @@ namespace MyPdfToText
                     m_charArrayLine[k] = fill_char;
                 }
                 bCompleted = true;
+                nColIndexPREV = -2;
                 for (int nr = 0; nr < nMyRowItem; nr++)
                 {
                     MyRowItem mri = listMyRowItem[nr];
@@ -950,8 +951,11 @@ namespace MyPdfToText
                 int nRowsMin = 5;
                 int nColsMin = 5;
                 // 5 and 5 are placeholders that CalculateMatrixRowColMin overwrites on success. If
-                // it returns false, they are recorded as they are.
-                CalculateMatrixRowColMin(ref listMyRow, ref nRowsMin, ref nColsMin);
+                // it returns false, a row does not fit and the page is an error.
+                if (CalculateMatrixRowColMin(ref listMyRow, ref nRowsMin, ref nColsMin) == false)
+                {
+                    throw (new System.Exception(string.Format("Page {0}: a row does not fit within {1} columns", m_nCurrentPdfPage, m_nColsMax)));
+                }
                 MyPageInfo pageInfo = new MyPageInfo();
                 pageInfo.m_nPageNumer = m_nCurrentPdfPage;
                 pageInfo.m_fPageWidth = m_fPageWidth;
@@ -1117,7 +1121,7 @@ namespace MyPdfToText
         private void PerformExtractText(bool bCalculateMatrixInfo)
         {
             m_listMyTextChunk.Clear();
-            PdfDocument pdfDoc = new PdfDocument(new PdfReader(m_sPathFileInputPDF));
+            using PdfDocument pdfDoc = new PdfDocument(new PdfReader(m_sPathFileInputPDF));
             ParseCustom.CustomFontFilter customFontFilter
                 = new ParseCustom.CustomFontFilter(new Rectangle(0, 0, 0, 0));
             FilteredEventListener listener = new FilteredEventListener();

@@ -1,6 +1,9 @@
 namespace PdfToText.Tests
 {
+    using System;
+    using System.IO;
     using System.Linq;
+    using MyPdfToText;
     using Xunit;
 
     public class ConversionRuleTests
@@ -42,6 +45,39 @@ namespace PdfToText.Tests
 
             Assert.Equal("Flat", sLines[2].Trim());
             Assert.All(sLines.Where((sLine, n) => n != 2), sLine => Assert.Equal("", sLine.Trim()));
+        }
+
+        [Fact]
+        public void MatrixInfoRetriesEachColumnCountAfreshAndNamesARowThatDoesNotFit()
+        {
+            // With at most 10 columns, "Hello" at x = 72 fits in 7; "Hello world" fits in none.
+            Assert.Equal("", RunMatrixInfo("Hello", 10));
+            Assert.StartsWith("ERROR: Page 1: a row does not fit within 10 columns", RunMatrixInfo("Hello world", 10));
+        }
+
+        private static string RunMatrixInfo(string sText, int nColsMax)
+        {
+            TestFiles files = new TestFiles();
+            ParseCustom parser = new ParseCustom();
+            parser.m_sPathFileInputPDF = files.MakePdf(new[] { (sText, 72.0, 700.0) });
+            parser.m_nRowsMin = 5;
+            parser.m_nRowsMax = 2000;
+            parser.m_nColsMin = 5;
+            parser.m_nColsMax = nColsMax;
+            parser.m_bCalculateMatrixRowsColsMin = true;
+            TextWriter writerOut = Console.Out;
+            StringWriter writer = new StringWriter();
+            Console.SetIn(new StringReader(""));
+            Console.SetOut(writer);
+            try
+            {
+                parser.ExtractTextFromPdfFile();
+            }
+            finally
+            {
+                Console.SetOut(writerOut);
+            }
+            return (writer.ToString());
         }
     }
 }
